@@ -139,9 +139,9 @@ namespace PELTELOR.ElreVia.TraceObject.Refactoring
     {
       string s = get();
 
-      // When the reference runs to the end of the text the whole entry is cleared or removed;
-      // otherwise the referenced span is replaced by a marker.
-      if (nOffset + nLength == s.Length)
+      // When the reference covers the whole text the entry is cleared or removed; otherwise the
+      // referenced span is replaced by a marker.
+      if (nOffset == 0 && nLength == s.Length)
       {
         remove();
         return;
@@ -207,9 +207,8 @@ namespace PELTELOR.ElreVia.TraceObject.Refactoring
 
       if (0 <= nFound)
       {
-        // The span removed has the reference length, not the old name's length, so both are
-        // expected to match.
-        int nSuffixStart = nFound + nLength;
+        // The span replaced is the old name where it was found.
+        int nSuffixStart = nFound + stOldName.Length;
         set(Prefix(st, nFound) + stNewName + Suffix(st, nSuffixStart));
       }
     }
