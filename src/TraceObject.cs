@@ -3,10 +3,6 @@ using System.Collections.Generic;
 
 namespace PELTELOR.ElreVia.TraceObject
 {
-  /// <summary>
-  /// The trace object: its record, and the source positions by which the language model addresses
-  /// a place in one of the record's texts.
-  /// </summary>
   public class TraceObject
   {
     public TraceObject()

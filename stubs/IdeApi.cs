@@ -1,5 +1,4 @@
-// Stand-in for the IDE's API: the IDE that loads this plug-in is a host program and is not rebuilt.
-// It holds only what TraceRefactoring uses, and the small classes that the IDE would create.
+// Stand-in for the IDE's API (a host program, not rebuilt): what the plug-in uses and the IDE creates.
 using System;
 using System.Collections.Generic;
 using PELTELOR.ElreVia.Core.LanguageModel;
@@ -11,7 +10,6 @@ namespace PELTELOR.ElreVia.LanguageModelUtilities { }
 
 namespace PELTELOR.ElreVia.Core.Components
 {
-  [AttributeUsage(AttributeTargets.Class)]
   public class TypeGuidAttribute : Attribute
   {
     public TypeGuidAttribute(string stGuid) { Guid = new Guid(stGuid); }
@@ -28,7 +26,6 @@ namespace PELTELOR.ElreVia.Core.Objects
     bool IsToModify { get; }
   }
 
-  /// <summary>A meta object opened for modification.</summary>
   public class MetaObject : IMetaObject
   {
     public MetaObject(object obj, Guid objectGuid) { Object = obj; ObjectGuid = objectGuid; }
@@ -51,7 +48,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
   public interface ICrossReferenceNode { IAccessInfo AccessInfo { get; } }
   public interface ISignature { Guid ObjectGuid { get; } }
 
-  /// <summary>A cross-reference node with its source position.</summary>
   public class CrossReferenceNode : ICrossReferenceNode, IAccessInfo, ISourcePosition
   {
     public CrossReferenceNode(long position, short positionOffset, short length)
@@ -98,7 +94,6 @@ namespace PELTELOR.ElreVia.Refactoring
     IRefactoringOperation GetOperationFor(ICrossReferenceNode node);
   }
 
-  /// <summary>Cross-references, in order, each with the operation that applies to it.</summary>
   public class CrossRefCollection : List<ICrossReferenceNode>, ICrossRefCollection
   {
     private readonly Dictionary<ICrossReferenceNode, IRefactoringOperation> _ops = new Dictionary<ICrossReferenceNode, IRefactoringOperation>();
@@ -106,7 +101,6 @@ namespace PELTELOR.ElreVia.Refactoring
     public IRefactoringOperation GetOperationFor(ICrossReferenceNode node) { return _ops[node]; }
   }
 
-  /// <summary>Renames a variable of the object that the signature's Guid names.</summary>
   public class RenameVariableOperation : IRefactoringRenameVariableOperation, ISignature
   {
     public RenameVariableOperation(Guid objectGuid, string oldName, string newName)

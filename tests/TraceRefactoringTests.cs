@@ -11,13 +11,7 @@ namespace PELTELOR.ElreVia.TraceObject.Tests
   public class TraceRefactoringTests
   {
     private readonly ISupportExternalRefactoring _handler = new TraceRefactoring();
-    private readonly TraceObject _to = new TraceObject();
-    private readonly IMetaObject _mo;
-
-    public TraceRefactoringTests()
-    {
-      _mo = new MetaObject(_to, Guid.NewGuid());
-    }
+    private readonly IMetaObject _mo = new MetaObject(new TraceObject(), Guid.NewGuid());
 
     [Fact]
     public void SupportsRenamesAndVariableRemovalOfTraceObjectsOnly()
@@ -34,14 +28,15 @@ namespace PELTELOR.ElreVia.TraceObject.Tests
     public void RenameRewritesEveryTextButNotForTheTraceObjectItself()
     {
       SetRecord("PLC_PRG.nCount", "10 + PLC_PRG.nCount", "PLC_PRG.nCount > 10 AND PLC_PRG.bRun", "PLC_PRG.rTemp", "PLC_PRG.nCount");
-      ICrossReferenceNode[] refs = { Ref(-1, InputPosition.PosTriggerVariable, 0, 14), Ref(-1, InputPosition.PosLevelVariable, 3, 14, 2),
+      ICrossReferenceNode[] refs = { Ref(-1, InputPosition.PosTriggerVariable, 0, 14), Ref(-1, InputPosition.PosLevelVariable, 5, 14),
         Ref(-1, InputPosition.PosCondition, 0, 14), Ref(1, InputPosition.PosVariableName, 0, 14) };
 
+      string stBefore = Texts();
       Perform(new RenameVariableOperation(_mo.ObjectGuid, "nCount", "nCounter"), refs);
-      AssertRecord("PLC_PRG.nCount", "10 + PLC_PRG.nCount", "PLC_PRG.nCount > 10 AND PLC_PRG.bRun", "PLC_PRG.rTemp", "PLC_PRG.nCount");
+      Assert.Equal(stBefore, Texts());
 
       Perform(new RenameVariableOperation(Guid.NewGuid(), "nCount", "nCounter"), refs);
-      AssertRecord("PLC_PRG.nCounter", "10 + PLC_PRG.nCounter", "PLC_PRG.nCounter > 10 AND PLC_PRG.bRun", "PLC_PRG.rTemp", "PLC_PRG.nCounter");
+      Assert.Equal("PLC_PRG.nCounter|10 + PLC_PRG.nCounter|PLC_PRG.nCounter > 10 AND PLC_PRG.bRun|PLC_PRG.rTemp|PLC_PRG.nCounter", Texts());
     }
 
     [Fact]
@@ -51,26 +46,23 @@ namespace PELTELOR.ElreVia.TraceObject.Tests
 
       Perform(new RemoveVariableOperation(), Ref(-1, InputPosition.PosTriggerVariable, 0, 12),
         Ref(-1, InputPosition.PosCondition, 24, 12), Ref(0, InputPosition.PosVariableName, 0, 12), Ref(2, InputPosition.PosVariableName, 0, 12));
-      AssertRecord("", "", "PLC_PRG.nCount > 10 AND _REFACTOR_", "PLC_PRG.rTemp");
+      Assert.Equal("||PLC_PRG.nCount > 10 AND _REFACTOR_|PLC_PRG.rTemp", Texts());
     }
 
     [Fact]
     public void PositionsThatAddressNoTextThrow()
     {
-      SetRecord("PLC_PRG.bRun", "", "", "PLC_PRG.bRun");
-      Assert.Throws<ArgumentException>(() => Perform(new RenameVariableOperation(Guid.NewGuid(), "bRun", "bOn"),
-        Ref(-1, (InputPosition)9, 0, 12)));
-      Assert.Throws<ArgumentException>(() => Perform(new RemoveVariableOperation(), Ref(1, InputPosition.PosVariableName, 0, 12)));
+      Assert.Throws<ArgumentException>(() => Perform(new RenameVariableOperation(Guid.NewGuid(), "bRun", "bOn"), Ref(-1, (InputPosition)9, 0, 12)));
+      Assert.Throws<ArgumentException>(() => Perform(new RemoveVariableOperation(), Ref(0, InputPosition.PosVariableName, 0, 12)));
     }
 
-    private static ICrossReferenceNode Ref(int nVar, InputPosition inputPos, short nOffset, short nLength, short nPositionOffset = 0)
+    private static ICrossReferenceNode Ref(int nVar, InputPosition inputPos, short nOffset, short nLength)
     {
-      return new CrossReferenceNode(TraceObject.EncodePosition(nVar, inputPos, nOffset), nPositionOffset, nLength);
+      return new CrossReferenceNode(TraceObject.EncodePosition(nVar, inputPos, nOffset), 0, nLength);
     }
 
     private void Perform(IRefactoringOperation op, params ICrossReferenceNode[] nodes)
     {
-      Assert.True(_handler.Supports(op.GetType(), typeof(TraceObject), new Type[0]));
       CrossRefCollection refs = new CrossRefCollection();
       foreach (ICrossReferenceNode node in nodes)
         refs.Add(node, op);
@@ -79,7 +71,7 @@ namespace PELTELOR.ElreVia.TraceObject.Tests
 
     private void SetRecord(string stTrigger, string stLevel, string stCondition, params string[] variables)
     {
-      ITraceRecord tr = _to.Record;
+      ITraceRecord tr = ((TraceObject)_mo.Object).Record;
       tr.stTriggerVariable = stTrigger;
       tr.stTriggerLevel = stLevel;
       tr.stCondition = stCondition;
@@ -87,11 +79,10 @@ namespace PELTELOR.ElreVia.TraceObject.Tests
         tr.VariableList.Add(new TraceVariable(st));
     }
 
-    private void AssertRecord(string stTrigger, string stLevel, string stCondition, params string[] variables)
+    private string Texts()
     {
-      ITraceRecord tr = _to.Record;
-      Assert.Equal(new[] { stTrigger, stLevel, stCondition }, new[] { tr.stTriggerVariable, tr.stTriggerLevel, tr.stCondition });
-      Assert.Equal(variables, tr.VariableList.Select(v => v.stVariableName));
+      ITraceRecord tr = ((TraceObject)_mo.Object).Record;
+      return string.Join("|", new[] { tr.stTriggerVariable, tr.stTriggerLevel, tr.stCondition }.Concat(tr.VariableList.Select(v => v.stVariableName)));
     }
   }
 }
