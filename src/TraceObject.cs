@@ -10,7 +10,7 @@ namespace PELTELOR.ElreVia.TraceObject
       Record = new TraceRecord();
     }
 
-    public ITraceRecord Record { get; private set; }
+    public ITraceRecord Record { get; }
 
     // Bits 0 to 15 hold the offset, bits 16 to 23 the input field and bits 24 and up the variable
     // index plus one, so -1 (trigger, level and condition fields) is 0.
