@@ -215,14 +215,12 @@ namespace PELTELOR.ElreVia.TraceObject.Refactoring
 
     private static string Prefix(string st, int nLength)
     {
-      string stPrefix = st.Substring(0, nLength);
-      return stPrefix;
+      return st.Substring(0, nLength);
     }
 
     private static string Suffix(string st, int nStartPos)
     {
-      string stSuffix = st.Substring(nStartPos, st.Length - nStartPos);
-      return stSuffix;
+      return st.Substring(nStartPos, st.Length - nStartPos);
     }
   }
 }
