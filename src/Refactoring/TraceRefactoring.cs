@@ -195,10 +195,10 @@ namespace PELTELOR.ElreVia.TraceObject.Refactoring
       else
         throw new ArgumentException("Rename not suported for this position");
 
-      RenameXRef(get, set, (short)(nOffset + crPos.PositionOffset), crPos.Length, stOldName, stNewName);
+      RenameXRef(get, set, (short)(nOffset + crPos.PositionOffset), stOldName, stNewName);
     }
 
-    private static void RenameXRef(Func<string> get, Action<string> set, short nOffset, short nLength, string stOldName, string stNewName)
+    private static void RenameXRef(Func<string> get, Action<string> set, short nOffset, string stOldName, string stNewName)
     {
       string st = get();
       // Searches from the reference offset, so an earlier occurrence of the same name is left
